@@ -34,8 +34,8 @@ namespace RATTE
 
             // Fill in the list of settings
             ISetting setting;
-            // Tabs with no ISetting in their content, such as angle snap and poll rate, add
-            // nothing, so they are skipped by apply, reset and localization.
+            // Tabs with no ISetting in their content add nothing, so they are skipped by apply,
+            // reset and localization.
             foreach(TabItem tabItem in w_settingsTab.Items)
             {
                 setting = FindSetting(tabItem.Content as UIElement);
