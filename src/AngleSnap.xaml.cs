@@ -106,7 +106,9 @@ namespace RATTE
                 if (result == HID_SUCCESS)
                 {
                     // Any nonzero value shows as On. The saved value is set before the radio is
-                    // checked, so the Checked handler compares against the device's value.
+                    // checked, so the Checked handler compares against the device's value; the
+                    // status is refreshed below too, since an already checked radio raises no
+                    // Checked event.
                     m_angleSnapSetting = data[1];
                     m_savedAngleSnap = m_angleSnapSetting;
 
@@ -119,6 +121,8 @@ namespace RATTE
                     {
                         w_onRadio.IsChecked = true;
                     }
+
+                    UpdateApplyStatus();
                 }
             }
         }

@@ -142,9 +142,11 @@ namespace RATTE
                 {
                     m_pollRateSetting = GeneralHelpers.ToUShort (data, 1, false);
                     // Saved is set before the UI changes, so the Checked handler sees no
-                    // difference and Apply stays disabled.
+                    // difference. The status is refreshed after it too, since an already checked
+                    // radio, or a rate with no radio, raises no Checked event.
                     m_savedPollRate = m_pollRateSetting;
                     SetUiPollRate (m_savedPollRate);
+                    UpdateApplyStatus();
                 }
             }
         }
