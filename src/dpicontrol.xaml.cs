@@ -346,8 +346,8 @@ namespace RATTE
 		private void Thread_DpiModeMonitor()
 		{
 			Thread.CurrentThread.IsBackground = true;
-			// The loop runs at least once. After the flag is cleared, the thread ends once its
-			// current sleep finishes.
+			// The loop runs at least once. After the flag is cleared, or a newer thread has taken
+			// its place, the thread ends once its current sleep finishes.
 			do
 			{
 				// Each poll hands UpdateUiWithDpiModeFromDevice to m_threadHelper instead of
@@ -355,7 +355,7 @@ namespace RATTE
 				m_threadHelper.MakeThreadSafe(new Saitek.Helpers.Threading.ThreadSafeDelegateNoArgs(UpdateUiWithDpiModeFromDevice));
 
 				Thread.Sleep(DPI_MONITOR_SLEEP_TIME);
-			} while (m_runDpiModeMonitor);
+			} while (m_runDpiModeMonitor && m_dpiModeMonitor == Thread.CurrentThread);
 		}
 
 		#endregion
