@@ -43,8 +43,8 @@ namespace RATTE
 
 
         /// <summary>
-        /// The controller owns this handle. It is closed when a different device replaces it or
-        /// when the device is unplugged.
+        /// The controller owns this handle. It is closed when a different device replaces it, when
+        /// opening a new one fails, or when the device is unplugged.
         /// </summary>
         private DpiDevice m_device;
         private TabItem m_programmingTab = null;
@@ -310,10 +310,20 @@ namespace RATTE
                         m_device = device;
                         bUpdateDevice = true;
                     }
+                    // Same device: the handle already held is kept.
+                    else
+                    {
+                        device.Close();
+                    }
                 }
                 catch
                 {
-                    // If opening fails, the pages still receive null, so they disable themselves.
+                    // If opening fails, the old handle is closed and the pages receive null, so
+                    // they disable themselves.
+                    if (null != m_device)
+                    {
+                        m_device.Close();
+                    }
                     m_device = null;
                     bUpdateDevice = true;
                 }
