@@ -159,7 +159,7 @@ namespace RATTE
             // Must come after all four tabs exist, because it sets every tab header.
             ApplyLocalizationStrings ();
 
-            return mainstream as IApplicationView;
+            return mainstream;
         }
 
         #endregion
@@ -202,7 +202,7 @@ namespace RATTE
 
             if (m_device != null)
             {
-                VersionInfo versionInfo = TorontoDevice.GetDriverVersion((m_device as Device).LinkName);
+                VersionInfo versionInfo = TorontoDevice.GetDriverVersion(m_device.LinkName);
                 // new Version(string) throws unless the text is two to four dot-separated numbers.
                 // Nothing in this method catches that.
                 currentVersion = new Version (versionInfo.ToString ());
@@ -226,7 +226,7 @@ namespace RATTE
             if (m_device != null)
             {
                 // The revision is shown as four hex digits; for example, 261 is shown as "0105".
-                ushort firmVersion = (m_device as SaitekDevice).GetRevFromDeviceMemory ();
+                ushort firmVersion = m_device.GetRevFromDeviceMemory ();
                 Mainstream.Instance.FirmwareVersionString = Localize.FirmwareVersion + " - " + String.Format ("{0:X4}", firmVersion);
             }
             else

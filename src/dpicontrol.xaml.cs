@@ -182,7 +182,7 @@ namespace RATTE
 
 		private void UpdateUiWithDpiModeFromDevice()
 		{
-			w_dpiControl.DpiMode = (uint)DeviceDpiMode;
+			w_dpiControl.DpiMode = DeviceDpiMode;
 		}
 
 		private void UpdateUiWithDpiLevelsFromDevice()
@@ -228,8 +228,8 @@ namespace RATTE
 			values = new DpiValues();
 			try
 			{
-				values.XAxis = (uint)GeneralHelpers.ToUShort(data, index, false);
-				values.YAxis = (uint)GeneralHelpers.ToUShort(data, index + 2, false);
+				values.XAxis = GeneralHelpers.ToUShort(data, index, false);
+				values.YAxis = GeneralHelpers.ToUShort(data, index + 2, false);
 				values.Linked = ((data[index + 4] & 0x01) > 0);
 
 				// The device stores counts of DpiStep. With a step of 100, for example, a raw 16
