@@ -102,8 +102,7 @@ namespace RATTE
                 byte[] data = new byte[m_device.Capabilities.FeatureReportByteLength];
                 Array.Clear(data, 0, data.Length);
                 data[0] = HID_ANGLE_SNAP_REPORT;                        // Report ID
-                int result = m_device.GetFeature (ref data);
-                if (result == HID_SUCCESS)
+                if (m_device.GetFeature (ref data) == HID_SUCCESS)
                 {
                     // Any nonzero value shows as On. The saved value is set before the radio is
                     // checked, so the Checked handler compares against the device's value; the

@@ -137,8 +137,7 @@ namespace RATTE
                 byte[] data = new byte[m_device.Capabilities.FeatureReportByteLength];
                 System.Array.Clear(data, 0, data.Length);
                 data[0] = HID_POLL_RATE_REPORT;                         // Report ID
-                int result = m_device.GetFeature (ref data);
-                if (result == HID_SUCCESS)
+                if (m_device.GetFeature (ref data) == HID_SUCCESS)
                 {
                     m_pollRateSetting = GeneralHelpers.ToUShort (data, 1, false);
                     // Saved is set before the UI changes, so the Checked handler sees no
