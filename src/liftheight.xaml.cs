@@ -23,7 +23,7 @@ namespace RATTE
 		/// <summary>
 		/// Equals the default so that the constructor's Reset leaves nothing to apply.
 		/// </summary>
-		private byte m_savedLiftOffHeight = 5;
+		private byte m_savedLiftOffHeight = (byte)DEFAULT_VALUE;
 		private Saitek.Devices.HidDevice m_device;
 
 		#endregion
