@@ -14,7 +14,7 @@ namespace RATTE
     public partial class Settings : UserControl
     {
         /// <summary>
-        /// Helper is created per control; it is not used in the code shown here.
+        /// Helper is created per control; nothing in this control uses it.
         /// </summary>
         private Threading m_threadHelper = new Threading();
         private List<ISetting> m_settingList = new List<ISetting>();
